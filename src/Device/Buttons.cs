@@ -254,7 +254,7 @@ namespace Intel.Healthcare.Device
                         return ((int)HCStatus.HC_InvalidParameter);
                 }
 
-            return ((int)HCStatus.HC_Ok);
+            return ((int)HCStatus.HC_Success);
         }
 
         /// <summary>
@@ -692,7 +692,7 @@ namespace Intel.Healthcare.Device
         {
             // Unregister  callback routines 
             HCStatus stat = NativeMethods.BN_UnregisterAction(btnType, ref mWindowHandle);
-            if (stat != HCStatus.HC_Ok)
+            if (stat != HCStatus.HC_Success)
             {
                 if (stat == HCStatus.HC_InvalidParameter)
                 {
@@ -722,7 +722,7 @@ namespace Intel.Healthcare.Device
         {
             // Register callback routine for capture buttons
             HCStatus stat = NativeMethods.BN_RegisterAction(btnType, ref mWindowHandle, HCButtonAction.BA_Callback, ButtonProcDelegate, this);
-            if (stat != HCStatus.HC_Ok)
+            if (stat != HCStatus.HC_Success)
             {
                 if (stat == HCStatus.HC_InvalidParameter)
                 {
@@ -751,7 +751,7 @@ namespace Intel.Healthcare.Device
         {
             // Register callback routine for button clicks without capture data
             HCStatus stat = NativeMethods.BN_RegisterAction(btnType, ref mWindowHandle, HCButtonAction.BA_CallbackNoData, ButtonProcDelegate, this);
-            if (stat != HCStatus.HC_Ok)
+            if (stat != HCStatus.HC_Success)
             {
                 if (stat == HCStatus.HC_InvalidParameter)
                 {

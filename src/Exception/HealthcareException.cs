@@ -55,4 +55,14 @@ namespace Intel.Healthcare.Exception
         {
         }
     }
+
+    /// <summary>
+    /// Used when the healthcare service that handles the buttons cannot be reached.
+    /// </summary>
+    public class ServiceCommunicationException : HealthcareException
+    {
+        public ServiceCommunicationException (string message) : base(message)
+        {
+        }
+    }
 }

@@ -1,0 +1,32 @@
+using System;
+using Intel.Healthcare.Device;
+using Xunit;
+
+namespace Intel.Healthcare.Tests
+{
+    public class ArgumentTests
+    {
+        [Fact]
+        public void NegativeMinimumLengthIsRejectedWithTheResourceMessage()
+        {
+            using (BarcodeReader reader = new BarcodeReader())
+            {
+                ArgumentException e = Assert.Throws<ArgumentException>(() => reader.MinimumLength = -1);
+                Assert.StartsWith("Must be a positive value.", e.Message);
+            }
+        }
+
+        [Fact]
+        public void BarcodeReaderArgumentsAreCheckedBeforeTheDevice()
+        {
+            using (BarcodeReader reader = new BarcodeReader())
+            {
+                Assert.Throws<ArgumentException>(() => reader.MaximumLength = -1);
+                Assert.Throws<ArgumentException>(() => reader.WaitForBarcode(-1));
+                Assert.Throws<ArgumentException>(() => reader.ReserveDevice(-1));
+                ArgumentException e = Assert.Throws<ArgumentException>(() => reader.ScanTypes = null);
+                Assert.StartsWith("Value of {0} cannot be null.", e.Message);
+            }
+        }
+    }
+}

@@ -1,0 +1,393 @@
+/*
+ * Stand-in for the native device library IntelHealthcareSDK.dll, which cannot be had here.
+ * It is built as libIntelHealthcareSDK.so beside the assemblies (stubs/IntelHealthcareSDK.targets),
+ * where Mono loads it for DllImport("IntelHealthcareSDK.dll"). It has no hardware: it acts as the
+ * devices would on a plain text "scene" file, what lies in front of the readers and the camera.
+ * The file's path is read from the environment variable HCSTUB_SCENE once, at first use.
+ * One item a line; '#' starts a comment:
+ *   barcode <BarcodeType number> <AIM symbology identifier, or - for none> <data>
+ * No scene, or no such lines: nothing is in front of the device.
+ */
+#include <pthread.h>
+#include <stdint.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <unistd.h>
+
+/* The numbers of the C# enum HCStatus as it compiles. */
+enum {
+    HC_Success = 0, HC_Error = -20, HC_OperationTimedOut = -130, HC_InvalidDeviceState = -140,
+    HC_TargetTooSmall = -150, HC_NoMoreItems = -160, HC_InvalidHandle = -170,
+    HC_OperationUnsupported = -210, HC_InvalidParameter = -220, HC_DeviceNotFound = -230,
+    HC_InvalidOperation = -250, HC_ReservationTimedOut = -260
+};
+
+enum { BARCODE, KINDS };
+static const char *device_names[KINDS] = { "Stub Barcode Reader" };
+static char last_error[KINDS][256];
+
+#define MAX_ITEMS 32
+#define MAX_SESSIONS 16
+
+struct barcode { int type; char si[16]; char data[256]; };
+static struct barcode scene_barcodes[MAX_ITEMS];
+static int barcode_count;
+
+static const int supported_types[] = { 100, 300, 500, 1200, 1700, 3000 };
+#define TYPE_COUNT (sizeof supported_types / sizeof supported_types[0])
+
+struct session {
+    int handle; /* 0: a free slot */
+    int kind;
+    int scanning;
+    int found[MAX_ITEMS]; /* what the last scan read: indices into the scene's lists */
+    int found_count;
+    int types[MAX_ITEMS];
+    int type_count;
+    int min_length, max_length;
+};
+static struct session sessions[MAX_SESSIONS];
+static int last_handle;
+static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+
+static int fail(int kind, int status, const char *text)
+{
+    snprintf(last_error[kind], sizeof last_error[kind], "%s", text);
+    return status;
+}
+
+/* UTF-8 to UTF-16; out has room for the whole text. Gives the count of UTF-16 units. */
+static uint32_t to_utf16(const char *text, uint16_t *out)
+{
+    const unsigned char *p = (const unsigned char *)text;
+    uint32_t n = 0;
+    while (*p) {
+        uint32_t c = *p++;
+        if (c >= 0xC0) {
+            int more = c >= 0xF0 ? 3 : c >= 0xE0 ? 2 : 1;
+            c &= 0x3F >> more;
+            while (more-- && (*p & 0xC0) == 0x80)
+                c = c << 6 | (*p++ & 0x3F);
+        }
+        if (c > 0xFFFF) {
+            c -= 0x10000;
+            out[n++] = 0xD800 | c >> 10;
+            c = 0xDC00 | (c & 0x3FF);
+        }
+        out[n++] = (uint16_t)c;
+    }
+    return n;
+}
+
+/* Size queries: a NULL or short buffer gives HC_TargetTooSmall and the size needed. */
+static int put(const void *data, uint32_t count, size_t unit, void *buffer, uint32_t *size)
+{
+    if (buffer == NULL || *size < count) {
+        *size = count;
+        return HC_TargetTooSmall;
+    }
+    memcpy(buffer, data, count * unit);
+    *size = count;
+    return HC_Success;
+}
+
+/* Text: the size is in characters without the terminator; the caller's buffer holds one more. */
+static int put_text(const char *text, uint16_t *buffer, uint32_t *size)
+{
+    uint16_t wide[1024];
+    uint32_t n = to_utf16(text, wide);
+    int status = put(wide, n, 2, buffer, size);
+    if (status == HC_Success)
+        buffer[n] = 0;
+    return status;
+}
+
+static void load_scene(void)
+{
+    static int loaded;
+    char line[1024];
+    const char *path = getenv("HCSTUB_SCENE");
+    FILE *file;
+    if (loaded)
+        return;
+    loaded = 1;
+    file = path ? fopen(path, "r") : NULL;
+    if (file == NULL)
+        return;
+    while (fgets(line, sizeof line, file)) {
+        char word[16];
+        int rest = 0;
+        char *comment = strchr(line, '#');
+        if (comment)
+            *comment = 0;
+        line[strcspn(line, "\r\n")] = 0;
+        if (sscanf(line, " %15s", word) != 1)
+            continue;
+        if (strcmp(word, "barcode") == 0 && barcode_count < MAX_ITEMS) {
+            struct barcode *b = &scene_barcodes[barcode_count];
+            if (sscanf(line, " %*s %d %15s %n", &b->type, b->si, &rest) == 2 && rest > 0) {
+                snprintf(b->data, sizeof b->data, "%s", line + rest);
+                barcode_count++;
+            }
+        }
+    }
+    fclose(file);
+}
+
+static int held(int kind)
+{
+    for (int i = 0; i < MAX_SESSIONS; i++)
+        if (sessions[i].handle && sessions[i].kind == kind)
+            return 1;
+    return 0;
+}
+
+/* Called with the lock held. */
+static struct session *open_session(int kind)
+{
+    for (int i = 0; i < MAX_SESSIONS; i++) {
+        if (sessions[i].handle == 0) {
+            memset(&sessions[i], 0, sizeof sessions[i]);
+            sessions[i].handle = ++last_handle;
+            sessions[i].kind = kind;
+            return &sessions[i];
+        }
+    }
+    return NULL;
+}
+
+static struct session *find(int kind, void *handle)
+{
+    struct session *found = NULL;
+    pthread_mutex_lock(&lock);
+    for (int i = 0; i < MAX_SESSIONS; i++)
+        if (handle && sessions[i].handle == (intptr_t)handle && sessions[i].kind == kind)
+            found = &sessions[i];
+    pthread_mutex_unlock(&lock);
+    if (found == NULL)
+        fail(kind, 0, "The handle is not a live session of this device.");
+    return found;
+}
+
+static int reserve(int kind, const uint16_t *name, void **handle, int timeout_ms)
+{
+    uint16_t own[64];
+    uint32_t n = to_utf16(device_names[kind], own);
+    load_scene();
+    if (name && name[0] && (memcmp(name, own, n * 2) != 0 || name[n] != 0))
+        return fail(kind, HC_DeviceNotFound, "No device has that friendly name.");
+    for (int waited = 0;; waited += 10) {
+        struct session *s;
+        pthread_mutex_lock(&lock);
+        s = held(kind) ? NULL : open_session(kind);
+        pthread_mutex_unlock(&lock);
+        if (s) {
+            *handle = (void *)(intptr_t)s->handle;
+            return HC_Success;
+        }
+        if (waited >= timeout_ms)
+            return fail(kind, HC_ReservationTimedOut, "Another session holds the device.");
+        usleep(10000);
+    }
+}
+
+static int release(int kind, void *handle)
+{
+    struct session *s = find(kind, handle);
+    if (s == NULL)
+        return HC_InvalidHandle;
+    pthread_mutex_lock(&lock);
+    memset(s, 0, sizeof *s);
+    pthread_mutex_unlock(&lock);
+    return HC_Success;
+}
+
+static int get_last_error(int kind, uint16_t *buffer, uint32_t *size)
+{
+    return put_text(last_error[kind], buffer, size);
+}
+
+static int wait_for_scan(struct session *s, int timeout_ms)
+{
+    int scanned = s->scanning;
+    s->scanning = 0;
+    if (!scanned)
+        return fail(s->kind, HC_InvalidDeviceState, "No scan was started.");
+    if (s->found_count > 0)
+        return HC_Success;
+    usleep(timeout_ms * 1000);
+    return fail(s->kind, HC_OperationTimedOut, "Nothing was read before the timeout.");
+}
+
+/* Item handles are 1 to count; the caller hands in the current one to get the next. */
+static int first_item(int count, void **item)
+{
+    if (count == 0)
+        return HC_NoMoreItems;
+    *item = (void *)1;
+    return HC_Success;
+}
+
+static int next_item(int count, void **item)
+{
+    intptr_t next = (intptr_t)*item + 1;
+    if (next < 2 || next > count)
+        return HC_NoMoreItems;
+    *item = (void *)next;
+    return HC_Success;
+}
+
+static int item_index(struct session *s, int count, void *item)
+{
+    intptr_t i = (intptr_t)item;
+    if (i < 1 || i > count) {
+        fail(s->kind, 0, "The item handle is not from the last read.");
+        return -1;
+    }
+    return (int)i - 1;
+}
+
+/* ---- Barcode reader ---- */
+
+#define BARCODE_SESSION(h) struct session *s = find(BARCODE, h); if (s == NULL) return HC_InvalidHandle
+
+static int type_supported(int type)
+{
+    for (size_t i = 0; i < TYPE_COUNT; i++)
+        if (supported_types[i] == type)
+            return 1;
+    return 0;
+}
+
+static void decode_barcodes(struct session *s)
+{
+    s->found_count = 0;
+    for (int i = 0; i < barcode_count; i++) {
+        struct barcode *b = &scene_barcodes[i];
+        uint16_t wide[256];
+        int length = (int)to_utf16(b->data, wide), wanted = 0;
+        for (int t = 0; t < s->type_count; t++)
+            wanted |= s->types[t] == b->type;
+        if (wanted && length >= s->min_length && (s->max_length == 0 || length <= s->max_length))
+            s->found[s->found_count++] = i;
+    }
+}
+
+static struct barcode *barcode_item(struct session *s, void *item)
+{
+    int i = item_index(s, s->found_count, item);
+    return i < 0 ? NULL : &scene_barcodes[s->found[i]];
+}
+
+int BC_Reserve(const uint16_t *name, void **handle, int timeout_ms)
+{
+    return reserve(BARCODE, name, handle, timeout_ms);
+}
+
+int BC_Release(void *handle)
+{
+    return release(BARCODE, handle);
+}
+
+int BC_GetLastError(void *handle, uint16_t *buffer, uint32_t *size)
+{
+    return get_last_error(BARCODE, buffer, size);
+}
+
+int BC_GetSupportedTypes(void *handle, int *types, uint32_t *count)
+{
+    BARCODE_SESSION(handle);
+    return put(supported_types, TYPE_COUNT, sizeof(int), types, count);
+}
+
+int BC_SetScanTypes(void *handle, const int *types, uint32_t count)
+{
+    BARCODE_SESSION(handle);
+    if (count > MAX_ITEMS)
+        return fail(BARCODE, HC_InvalidParameter, "Too many scan types.");
+    for (uint32_t i = 0; i < count; i++)
+        if (!type_supported(types[i]))
+            return fail(BARCODE, HC_InvalidParameter, "The reader does not decode that barcode type.");
+    memcpy(s->types, types, count * sizeof(int));
+    s->type_count = (int)count;
+    return HC_Success;
+}
+
+int BC_SetMinimumLen(void *handle, int length)
+{
+    BARCODE_SESSION(handle);
+    s->min_length = length;
+    return HC_Success;
+}
+
+int BC_SetMaximumLen(void *handle, int length)
+{
+    BARCODE_SESSION(handle);
+    s->max_length = length;
+    return HC_Success;
+}
+
+int BC_StartScan(void *handle)
+{
+    BARCODE_SESSION(handle);
+    decode_barcodes(s);
+    s->scanning = 1;
+    return HC_Success;
+}
+
+int BC_WaitForBarcode(void *handle, int timeout_ms)
+{
+    BARCODE_SESSION(handle);
+    return wait_for_scan(s, timeout_ms);
+}
+
+int BC_StopScan(void *handle)
+{
+    BARCODE_SESSION(handle);
+    s->scanning = 0;
+    return HC_Success;
+}
+
+int BC_FirstBarcode(void *handle, void **barcode)
+{
+    BARCODE_SESSION(handle);
+    return first_item(s->found_count, barcode);
+}
+
+int BC_NextBarcode(void *handle, void **barcode)
+{
+    BARCODE_SESSION(handle);
+    return next_item(s->found_count, barcode);
+}
+
+int BC_GetBarcode(void *handle, void *barcode, uint16_t *buffer, uint32_t *size)
+{
+    BARCODE_SESSION(handle);
+    struct barcode *b = barcode_item(s, barcode);
+    return b ? put_text(b->data, buffer, size) : HC_InvalidHandle;
+}
+
+int BC_GetBarcodeWithSI(void *handle, void *barcode, uint16_t *buffer, uint32_t *size)
+{
+    char text[272];
+    BARCODE_SESSION(handle);
+    struct barcode *b = barcode_item(s, barcode);
+    if (b == NULL)
+        return HC_InvalidHandle;
+    if (strcmp(b->si, "-") == 0)
+        return fail(BARCODE, HC_OperationUnsupported, "The barcode has no symbology identifier.");
+    snprintf(text, sizeof text, "%s%s", b->si, b->data);
+    return put_text(text, buffer, size);
+}
+
+/* The modifier is an input string: nothing is written into it. */
+int BC_GetBarcodeType(void *handle, void *barcode, int *type, const uint16_t *modifier)
+{
+    BARCODE_SESSION(handle);
+    struct barcode *b = barcode_item(s, barcode);
+    if (b == NULL)
+        return HC_InvalidHandle;
+    *type = b->type;
+    return HC_Success;
+}

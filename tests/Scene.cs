@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Intel.Healthcare.Tests
+{
+    /// <summary>
+    /// Writes the scene that the device stand-in reads once per process, and points it there.
+    /// Every test that talks to a device is in this collection, so the scene exists first.
+    /// </summary>
+    public class Scene
+    {
+        public Scene()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "hcstub-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string path = Path.Combine(folder, "scene.txt");
+            File.WriteAllLines(path, new[]
+            {
+                "# what lies in front of the devices",
+                "barcode 100 ]A0 PATIENT-0042",
+                "barcode 1700 - MED:ASPIRIN",
+                "barcode 300 ]C0 LOT7",
+            });
+            Environment.SetEnvironmentVariable("HCSTUB_SCENE", path);
+        }
+    }
+
+    [CollectionDefinition("Device")]
+    public class DeviceCollection : ICollectionFixture<Scene>
+    {
+    }
+}

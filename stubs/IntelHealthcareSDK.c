@@ -6,6 +6,7 @@
  * The file's path is read from the environment variable HCSTUB_SCENE once, at first use.
  * One item a line; '#' starts a comment:
  *   barcode <BarcodeType number> <AIM symbology identifier, or - for none> <data>
+ *   tag <RfidProtocol number> <id> <data as hex>   (the data's length is the tag's memory size)
  * No scene, or no such lines: nothing is in front of the device.
  */
 #include <pthread.h>
@@ -23,8 +24,8 @@ enum {
     HC_InvalidOperation = -250, HC_ReservationTimedOut = -260
 };
 
-enum { BARCODE, KINDS };
-static const char *device_names[KINDS] = { "Stub Barcode Reader" };
+enum { BARCODE, RFID, KINDS };
+static const char *device_names[KINDS] = { "Stub Barcode Reader", "Stub RFID Reader" };
 static char last_error[KINDS][256];
 
 #define MAX_ITEMS 32
@@ -34,8 +35,16 @@ struct barcode { int type; char si[16]; char data[256]; };
 static struct barcode scene_barcodes[MAX_ITEMS];
 static int barcode_count;
 
+/* Tag memory is written for the rest of the process. */
+struct tag { int protocol; char id[64]; unsigned char memory[256]; int size; };
+static struct tag scene_tags[MAX_ITEMS];
+static int tag_count;
+
 static const int supported_types[] = { 100, 300, 500, 1200, 1700, 3000 };
 #define TYPE_COUNT (sizeof supported_types / sizeof supported_types[0])
+/* ISO15693, ISO14443A and ISO14443B; TagIt is not enabled. */
+static const int supported_protocols[] = { 1, 2, 3 };
+#define PROTOCOL_COUNT (sizeof supported_protocols / sizeof supported_protocols[0])
 
 struct session {
     int handle; /* 0: a free slot */
@@ -46,6 +55,12 @@ struct session {
     int types[MAX_ITEMS];
     int type_count;
     int min_length, max_length;
+    int protocols_set; /* before any set, every supported protocol is read */
+    int protocols[MAX_ITEMS];
+    int protocol_count;
+    unsigned char marker[64];
+    uint32_t marker_size;
+    int range_first, range_length;
 };
 static struct session sessions[MAX_SESSIONS];
 static int last_handle;
@@ -129,6 +144,14 @@ static void load_scene(void)
             if (sscanf(line, " %*s %d %15s %n", &b->type, b->si, &rest) == 2 && rest > 0) {
                 snprintf(b->data, sizeof b->data, "%s", line + rest);
                 barcode_count++;
+            }
+        } else if (strcmp(word, "tag") == 0 && tag_count < MAX_ITEMS) {
+            struct tag *t = &scene_tags[tag_count];
+            char hex[2 * sizeof t->memory + 1];
+            if (sscanf(line, " %*s %d %63s %512s", &t->protocol, t->id, hex) == 3) {
+                while (t->size < (int)strlen(hex) / 2 && sscanf(hex + 2 * t->size, "%2hhx", &t->memory[t->size]) == 1)
+                    t->size++;
+                tag_count++;
             }
         }
     }
@@ -389,5 +412,180 @@ int BC_GetBarcodeType(void *handle, void *barcode, int *type, const uint16_t *mo
     if (b == NULL)
         return HC_InvalidHandle;
     *type = b->type;
+    return HC_Success;
+}
+
+/* ---- RFID reader ---- */
+
+#define RFID_SESSION(h) struct session *s = find(RFID, h); if (s == NULL) return HC_InvalidHandle
+
+static int protocol_supported(int protocol)
+{
+    for (size_t i = 0; i < PROTOCOL_COUNT; i++)
+        if (supported_protocols[i] == protocol)
+            return 1;
+    return 0;
+}
+
+static void read_tags(struct session *s)
+{
+    s->found_count = 0;
+    for (int i = 0; i < tag_count; i++) {
+        int wanted = !s->protocols_set;
+        for (int p = 0; p < s->protocol_count; p++)
+            wanted |= s->protocols[p] == scene_tags[i].protocol;
+        if (wanted && protocol_supported(scene_tags[i].protocol))
+            s->found[s->found_count++] = i;
+    }
+}
+
+static struct tag *tag_item(struct session *s, void *item)
+{
+    int i = item_index(s, s->found_count, item);
+    return i < 0 ? NULL : &scene_tags[s->found[i]];
+}
+
+int RF_Reserve(const uint16_t *name, void **handle, int timeout_ms)
+{
+    return reserve(RFID, name, handle, timeout_ms);
+}
+
+int RF_Release(void *handle)
+{
+    return release(RFID, handle);
+}
+
+int RF_GetLastError(void *handle, uint16_t *buffer, uint32_t *size)
+{
+    return get_last_error(RFID, buffer, size);
+}
+
+int RF_GetSupportedProtocols(void *handle, int *protocols, uint32_t *count)
+{
+    RFID_SESSION(handle);
+    return put(supported_protocols, PROTOCOL_COUNT, sizeof(int), protocols, count);
+}
+
+/* None (0) may be set too: it matches no tag. */
+int RF_SetScanProtocols(void *handle, const int *protocols, uint32_t count)
+{
+    RFID_SESSION(handle);
+    if (count > MAX_ITEMS)
+        return fail(RFID, HC_InvalidParameter, "Too many protocols.");
+    for (uint32_t i = 0; i < count; i++)
+        if (protocols[i] != 0 && !protocol_supported(protocols[i]))
+            return fail(RFID, HC_InvalidParameter, "The reader does not read that protocol.");
+    memcpy(s->protocols, protocols, count * sizeof(int));
+    s->protocol_count = (int)count;
+    s->protocols_set = 1;
+    return HC_Success;
+}
+
+/* Tag data is read on RF_GetTagData either way, so the mode changes nothing here. */
+int RF_SetPreReadMode(void *handle, uint8_t pre_read)
+{
+    RFID_SESSION(handle);
+    return HC_Success;
+}
+
+int RF_SetEndOfDataMarker(void *handle, const unsigned char *pattern, uint32_t size)
+{
+    RFID_SESSION(handle);
+    if (size > sizeof s->marker)
+        return fail(RFID, HC_InvalidParameter, "The end-of-data marker is too long.");
+    memcpy(s->marker, pattern, size);
+    s->marker_size = size;
+    return HC_Success;
+}
+
+int RF_SetDataReadRange(void *handle, int first, int length)
+{
+    RFID_SESSION(handle);
+    if (first < 0 || length < 0)
+        return fail(RFID, HC_InvalidParameter, "The read range is negative.");
+    s->range_first = first;
+    s->range_length = length;
+    return HC_Success;
+}
+
+int RF_StartScan(void *handle)
+{
+    RFID_SESSION(handle);
+    read_tags(s);
+    s->scanning = 1;
+    return HC_Success;
+}
+
+int RF_WaitForTag(void *handle, int timeout_ms)
+{
+    RFID_SESSION(handle);
+    return wait_for_scan(s, timeout_ms);
+}
+
+int RF_StopScan(void *handle)
+{
+    RFID_SESSION(handle);
+    s->scanning = 0;
+    return HC_Success;
+}
+
+int RF_FirstTag(void *handle, void **tag)
+{
+    RFID_SESSION(handle);
+    return first_item(s->found_count, tag);
+}
+
+int RF_NextTag(void *handle, void **tag)
+{
+    RFID_SESSION(handle);
+    return next_item(s->found_count, tag);
+}
+
+int RF_GetTagId(void *handle, void *tag, uint16_t *buffer, uint32_t *size)
+{
+    RFID_SESSION(handle);
+    struct tag *t = tag_item(s, tag);
+    return t ? put_text(t->id, buffer, size) : HC_InvalidHandle;
+}
+
+int RF_GetTagProtocol(void *handle, void *tag, int *protocol)
+{
+    RFID_SESSION(handle);
+    struct tag *t = tag_item(s, tag);
+    if (t == NULL)
+        return HC_InvalidHandle;
+    *protocol = t->protocol;
+    return HC_Success;
+}
+
+/* The tag's data cut to the read range (length 0: to the end), then before the marker. */
+int RF_GetTagData(void *handle, void *tag, unsigned char *buffer, uint32_t *size)
+{
+    RFID_SESSION(handle);
+    struct tag *t = tag_item(s, tag);
+    if (t == NULL)
+        return HC_InvalidHandle;
+    int first = s->range_first < t->size ? s->range_first : t->size;
+    int length = t->size - first;
+    if (s->range_length > 0 && s->range_length < length)
+        length = s->range_length;
+    for (int i = 0; s->marker_size > 0 && i + (int)s->marker_size <= length; i++) {
+        if (memcmp(t->memory + first + i, s->marker, s->marker_size) == 0) {
+            length = i;
+            break;
+        }
+    }
+    return put(t->memory + first, (uint32_t)length, 1, buffer, size);
+}
+
+int RF_WriteTagData(void *handle, void *tag, const unsigned char *data, int size, int first)
+{
+    RFID_SESSION(handle);
+    struct tag *t = tag_item(s, tag);
+    if (t == NULL)
+        return HC_InvalidHandle;
+    if (first < 0 || size < 0 || first + size > t->size)
+        return fail(RFID, HC_NoMoreItems, "The write runs past the tag's memory.");
+    memcpy(t->memory + first, data, size);
     return HC_Success;
 }

@@ -28,5 +28,20 @@ namespace Intel.Healthcare.Tests
                 Assert.StartsWith("Value of {0} cannot be null.", e.Message);
             }
         }
+
+        [Fact]
+        public void RfidReaderArgumentsAreCheckedBeforeTheDevice()
+        {
+            using (RfidReader reader = new RfidReader())
+            {
+                Assert.Throws<ArgumentException>(() => reader.ScanProtocols = null);
+                Assert.Throws<ArgumentException>(() => reader.WriteTagData(null, null));
+                Assert.Throws<ArgumentException>(() => reader.WriteTagData(null, new byte[1], -1));
+                Assert.Throws<ArgumentException>(() => reader.DataReadStart = -1);
+                Assert.Throws<ArgumentException>(() => reader.DataReadLength = -1);
+                Assert.Throws<ArgumentException>(() => reader.WaitForTag(-1));
+                Assert.Throws<ArgumentException>(() => reader.ReserveDevice(-1));
+            }
+        }
     }
 }

@@ -21,6 +21,9 @@ namespace Intel.Healthcare.Tests
                 "barcode 100 ]A0 PATIENT-0042",
                 "barcode 1700 - MED:ASPIRIN",
                 "barcode 300 ]C0 LOT7",
+                "tag 1 E0040100AAAA0001 48454C4C4F00FFFF5758",
+                "tag 2 04A1B2C3 0102030405060708",
+                "tag 3 B0000001 00000000",
             });
             Environment.SetEnvironmentVariable("HCSTUB_SCENE", path);
         }

@@ -7,6 +7,7 @@
  * One item a line; '#' starts a comment:
  *   barcode <BarcodeType number> <AIM symbology identifier, or - for none> <data>
  *   tag <RfidProtocol number> <id> <data as hex>   (the data's length is the tag's memory size)
+ *   image <path of a .bmp file>   (a relative path is taken from the scene file's folder)
  * No scene, or no such lines: nothing is in front of the device.
  */
 #include <pthread.h>
@@ -24,8 +25,8 @@ enum {
     HC_InvalidOperation = -250, HC_ReservationTimedOut = -260
 };
 
-enum { BARCODE, RFID, KINDS };
-static const char *device_names[KINDS] = { "Stub Barcode Reader", "Stub RFID Reader" };
+enum { BARCODE, RFID, CAMERA, KINDS };
+static const char *device_names[KINDS] = { "Stub Barcode Reader", "Stub RFID Reader", "Stub Camera" };
 static char last_error[KINDS][256];
 
 #define MAX_ITEMS 32
@@ -40,11 +41,23 @@ struct tag { int protocol; char id[64]; unsigned char memory[256]; int size; };
 static struct tag scene_tags[MAX_ITEMS];
 static int tag_count;
 
+static char scene_images[MAX_ITEMS][1024];
+static int image_count;
+
 static const int supported_types[] = { 100, 300, 500, 1200, 1700, 3000 };
 #define TYPE_COUNT (sizeof supported_types / sizeof supported_types[0])
 /* ISO15693, ISO14443A and ISO14443B; TagIt is not enabled. */
 static const int supported_protocols[] = { 1, 2, 3 };
 #define PROTOCOL_COUNT (sizeof supported_protocols / sizeof supported_protocols[0])
+/* Camera options (CameraOptionEnum numbers) and their ranges. */
+static const struct option_range { int option, min, max, default_value, step; } options[] = {
+    { 1, 0, 255, 128, 1 },    /* Brightness */
+    { 2, 0, 100, 50, 5 },     /* Contrast */
+    { 13, 100, 400, 100, 10 } /* Zoom */
+};
+#define OPTION_COUNT (sizeof options / sizeof options[0])
+
+struct frame { unsigned char *bytes; uint32_t size; };
 
 struct session {
     int handle; /* 0: a free slot */
@@ -61,6 +74,11 @@ struct session {
     unsigned char marker[64];
     uint32_t marker_size;
     int range_first, range_length;
+    int previewing;
+    int next_image;
+    struct frame frames[MAX_ITEMS];
+    int frame_count;
+    int option_values[OPTION_COUNT];
 };
 static struct session sessions[MAX_SESSIONS];
 static int last_handle;
@@ -130,6 +148,8 @@ static void load_scene(void)
     file = path ? fopen(path, "r") : NULL;
     if (file == NULL)
         return;
+    const char *slash = strrchr(path, '/');
+    int folder = slash ? (int)(slash - path + 1) : 0;
     while (fgets(line, sizeof line, file)) {
         char word[16];
         int rest = 0;
@@ -152,6 +172,13 @@ static void load_scene(void)
                 while (t->size < (int)strlen(hex) / 2 && sscanf(hex + 2 * t->size, "%2hhx", &t->memory[t->size]) == 1)
                     t->size++;
                 tag_count++;
+            }
+        } else if (strcmp(word, "image") == 0 && image_count < MAX_ITEMS) {
+            if (sscanf(line, " %*s %n", &rest) == 0 && rest > 0 && line[rest]) {
+                if (line[rest] == '/')
+                    snprintf(scene_images[image_count++], sizeof scene_images[0], "%s", line + rest);
+                else
+                    snprintf(scene_images[image_count++], sizeof scene_images[0], "%.*s%s", folder, path, line + rest);
             }
         }
     }
@@ -220,6 +247,8 @@ static int release(int kind, void *handle)
     struct session *s = find(kind, handle);
     if (s == NULL)
         return HC_InvalidHandle;
+    for (int i = 0; i < s->frame_count; i++)
+        free(s->frames[i].bytes);
     pthread_mutex_lock(&lock);
     memset(s, 0, sizeof *s);
     pthread_mutex_unlock(&lock);
@@ -587,5 +616,184 @@ int RF_WriteTagData(void *handle, void *tag, const unsigned char *data, int size
     if (first < 0 || size < 0 || first + size > t->size)
         return fail(RFID, HC_NoMoreItems, "The write runs past the tag's memory.");
     memcpy(t->memory + first, data, size);
+    return HC_Success;
+}
+
+/* ---- Camera ---- */
+
+#define CAMERA_SESSION(h) struct session *s = find(CAMERA, h); if (s == NULL) return HC_InvalidHandle
+
+struct image_properties { int width, height, bit_depth, type; };
+
+static const struct option_range *find_option(int option)
+{
+    for (size_t i = 0; i < OPTION_COUNT; i++)
+        if (options[i].option == option)
+            return &options[i];
+    return NULL;
+}
+
+/* Takes the scene's next image, from the first again after the last. */
+static int capture_frame(struct session *s)
+{
+    if (image_count == 0)
+        return fail(CAMERA, HC_Error, "No image lies in front of the camera.");
+    if (s->frame_count == MAX_ITEMS)
+        return fail(CAMERA, HC_Error, "No room for more frames.");
+    const char *path = scene_images[s->next_image++ % image_count];
+    FILE *file = fopen(path, "rb");
+    struct frame frame = { NULL, 0 };
+    if (file && fseek(file, 0, SEEK_END) == 0 && (frame.size = (uint32_t)ftell(file)) > 0) {
+        rewind(file);
+        frame.bytes = malloc(frame.size);
+        if (fread(frame.bytes, 1, frame.size, file) != frame.size) {
+            free(frame.bytes);
+            frame.bytes = NULL;
+        }
+    }
+    if (file)
+        fclose(file);
+    if (frame.bytes == NULL)
+        return fail(CAMERA, HC_Error, "The camera could not read its image.");
+    s->frames[s->frame_count++] = frame;
+    return HC_Success;
+}
+
+static struct frame *frame_item(struct session *s, void *item)
+{
+    int i = item_index(s, s->frame_count, item);
+    return i < 0 ? NULL : &s->frames[i];
+}
+
+int CA_Reserve(const uint16_t *name, void **handle, int timeout_ms)
+{
+    return reserve(CAMERA, name, handle, timeout_ms);
+}
+
+int CA_Release(void *handle)
+{
+    return release(CAMERA, handle);
+}
+
+int CA_GetLastError(void *handle, uint16_t *buffer, uint32_t *size)
+{
+    return get_last_error(CAMERA, buffer, size);
+}
+
+/* The stand-in has no video: the values are accepted as given. */
+int CA_SetIlluminationLevel(void *handle, int level)
+{
+    CAMERA_SESSION(handle);
+    return HC_Success;
+}
+
+int CA_SetVideoParameters(void *handle, int *width, int *height, float *frames_per_second)
+{
+    CAMERA_SESSION(handle);
+    return HC_Success;
+}
+
+int CA_SetImageParameters(void *handle, int *width, int *height)
+{
+    CAMERA_SESSION(handle);
+    return HC_Success;
+}
+
+/* A preview is a renderer's work: only whether one runs is kept. */
+int CA_StartPreview(void *handle, void *panel)
+{
+    CAMERA_SESSION(handle);
+    if (s->previewing)
+        return fail(CAMERA, HC_InvalidDeviceState, "A preview is already running.");
+    s->previewing = 1;
+    return HC_Success;
+}
+
+int CA_StopPreview(void *handle)
+{
+    CAMERA_SESSION(handle);
+    if (!s->previewing)
+        return fail(CAMERA, HC_InvalidDeviceState, "No preview is running.");
+    s->previewing = 0;
+    return HC_Success;
+}
+
+int CA_CaptureFrame(void *handle)
+{
+    CAMERA_SESSION(handle);
+    return capture_frame(s);
+}
+
+int CA_FirstImage(void *handle, void **image)
+{
+    CAMERA_SESSION(handle);
+    return first_item(s->frame_count, image);
+}
+
+int CA_NextImage(void *handle, void **image)
+{
+    CAMERA_SESSION(handle);
+    return next_item(s->frame_count, image);
+}
+
+/* Width, height and bit depth from the BMP's header; the type is IT_WindowsBitmap. */
+int CA_GetImageProperties(void *handle, void *image, struct image_properties *properties, int size)
+{
+    CAMERA_SESSION(handle);
+    struct frame *f = frame_item(s, image);
+    int32_t width, height;
+    uint16_t bit_depth;
+    if (f == NULL)
+        return HC_InvalidHandle;
+    if (size != (int)sizeof *properties)
+        return fail(CAMERA, HC_InvalidParameter, "The image properties have another size.");
+    if (f->size < 30 || f->bytes[0] != 'B' || f->bytes[1] != 'M')
+        return fail(CAMERA, HC_Error, "The image is not a BMP file.");
+    memcpy(&width, f->bytes + 18, 4);
+    memcpy(&height, f->bytes + 22, 4);
+    memcpy(&bit_depth, f->bytes + 28, 2);
+    properties->width = width;
+    properties->height = height < 0 ? -height : height;
+    properties->bit_depth = bit_depth;
+    properties->type = 1;
+    return HC_Success;
+}
+
+int CA_GetImage(void *handle, void *image, unsigned char *buffer, uint32_t *size)
+{
+    CAMERA_SESSION(handle);
+    struct frame *f = frame_item(s, image);
+    return f ? put(f->bytes, f->size, 1, buffer, size) : HC_InvalidHandle;
+}
+
+int CA_GetSupportedOptions(void *handle, int *list, uint32_t *count)
+{
+    int numbers[OPTION_COUNT];
+    CAMERA_SESSION(handle);
+    for (size_t i = 0; i < OPTION_COUNT; i++)
+        numbers[i] = options[i].option;
+    return put(numbers, OPTION_COUNT, sizeof(int), list, count);
+}
+
+int CA_GetOptionRange(void *handle, int option, int range[4])
+{
+    CAMERA_SESSION(handle);
+    const struct option_range *o = find_option(option);
+    if (o == NULL)
+        return fail(CAMERA, HC_InvalidParameter, "The camera has no such option.");
+    range[0] = o->min;
+    range[1] = o->max;
+    range[2] = o->default_value;
+    range[3] = o->step;
+    return HC_Success;
+}
+
+int CA_SetOptionValue(void *handle, int option, int *value)
+{
+    CAMERA_SESSION(handle);
+    const struct option_range *o = find_option(option);
+    if (o == NULL || *value < o->min || *value > o->max || (*value - o->min) % o->step != 0)
+        return fail(CAMERA, HC_InvalidParameter, "The value is outside the option's range or steps.");
+    s->option_values[o - options] = *value;
     return HC_Success;
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using Intel.Healthcare.Device;
 using Xunit;
 
@@ -41,6 +42,19 @@ namespace Intel.Healthcare.Tests
                 Assert.Throws<ArgumentException>(() => reader.DataReadLength = -1);
                 Assert.Throws<ArgumentException>(() => reader.WaitForTag(-1));
                 Assert.Throws<ArgumentException>(() => reader.ReserveDevice(-1));
+            }
+        }
+
+        [Fact]
+        public void CameraArgumentsAreCheckedBeforeTheDevice()
+        {
+            using (Camera camera = new Camera())
+            {
+                Assert.Throws<ArgumentException>(() => camera.IlluminationLevel = -1);
+                Assert.Throws<ArgumentException>(() => camera.VideoFrameRate = -1);
+                Assert.Throws<ArgumentException>(() => camera.VideoSize = new Size(-1, 480));
+                Assert.Throws<ArgumentException>(() => camera.ImageSize = new Size(640, -1));
+                Assert.Throws<ArgumentException>(() => camera.ReserveDevice(-1));
             }
         }
     }

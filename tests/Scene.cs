@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using Xunit;
 
@@ -24,8 +26,19 @@ namespace Intel.Healthcare.Tests
                 "tag 1 E0040100AAAA0001 48454C4C4F00FFFF5758",
                 "tag 2 04A1B2C3 0102030405060708",
                 "tag 3 B0000001 00000000",
+                "image first.bmp",
+                "image " + Path.Combine(folder, "second.bmp"),
+                "image missing.bmp",
             });
+            WriteBitmap(Path.Combine(folder, "first.bmp"), 8, 6);
+            WriteBitmap(Path.Combine(folder, "second.bmp"), 5, 4);
             Environment.SetEnvironmentVariable("HCSTUB_SCENE", path);
+        }
+
+        static void WriteBitmap(string path, int width, int height)
+        {
+            using (Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb))
+                bitmap.Save(path, ImageFormat.Bmp);
         }
     }
 

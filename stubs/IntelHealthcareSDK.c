@@ -9,6 +9,8 @@
  *   tag <RfidProtocol number> <id> <data as hex>   (the data's length is the tag's memory size)
  *   image <path of a .bmp file>   (a relative path is taken from the scene file's folder)
  * No scene, or no such lines: nothing is in front of the device.
+ * STUB_PressButton is the stand-in's own, not the device library's: it presses a button where a
+ * person would.
  */
 #include <pthread.h>
 #include <stdint.h>
@@ -79,6 +81,7 @@ struct session {
     struct frame frames[MAX_ITEMS];
     int frame_count;
     int option_values[OPTION_COUNT];
+    unsigned token; /* given by a button press, redeemed once */
 };
 static struct session sessions[MAX_SESSIONS];
 static int last_handle;
@@ -796,4 +799,91 @@ int CA_SetOptionValue(void *handle, int option, int *value)
         return fail(CAMERA, HC_InvalidParameter, "The value is outside the option's range or steps.");
     s->option_values[o - options] = *value;
     return HC_Success;
+}
+
+/* ---- Buttons ---- */
+
+enum { BA_Callback = 1, BT_Barcode = 1, BT_Picture = 3, BT_PatientAlert = 11 };
+
+typedef int (*button_proc)(int type, int extra, void *data, int size, void *user_data);
+static struct { button_proc proc; void *user_data; int action; } buttons[BT_PatientAlert + 1];
+static unsigned last_token;
+
+/* HC_BUTTON_CALLBACK_DATA: a 32-byte header, then the capture. */
+struct button_data {
+    uint32_t complete_size, header_size, header_version, device_token, rfu[4];
+    void *capture;
+};
+
+int BN_RegisterAction(int type, void **panel, int action, button_proc proc, void *user_data)
+{
+    if (type < BT_Barcode || type > BT_PatientAlert)
+        return HC_InvalidParameter;
+    buttons[type].proc = proc;
+    buttons[type].user_data = user_data;
+    buttons[type].action = action;
+    return HC_Success;
+}
+
+int BN_UnregisterAction(int type, void **panel)
+{
+    if (type < BT_Barcode || type > BT_PatientAlert)
+        return HC_InvalidParameter;
+    if (buttons[type].proc == NULL)
+        return HC_InvalidOperation;
+    memset(&buttons[type], 0, sizeof buttons[type]);
+    return HC_Success;
+}
+
+int BN_RedeemDeviceToken(unsigned token, void **device, unsigned timeout_ms)
+{
+    int status = HC_InvalidHandle;
+    pthread_mutex_lock(&lock);
+    for (int i = 0; i < MAX_SESSIONS; i++) {
+        if (token && sessions[i].handle && sessions[i].token == token) {
+            sessions[i].token = 0;
+            *device = (void *)(intptr_t)sessions[i].handle;
+            status = HC_Success;
+        }
+    }
+    pthread_mutex_unlock(&lock);
+    return status;
+}
+
+/*
+ * The stand-in's own: a test or the example calls it where a person would press the button.
+ * With BA_Callback the barcode, RFID or picture button makes its device capture into a new
+ * session, whose token comes with the data; a token not redeemed in the callback is dropped.
+ * Returns what the callback returned; a button that is not registered calls nothing.
+ */
+int STUB_PressButton(int type)
+{
+    if (type < BT_Barcode || type > BT_PatientAlert || buttons[type].proc == NULL)
+        return HC_Success;
+    if (buttons[type].action != BA_Callback || type > BT_Picture)
+        return buttons[type].proc(type, 0, NULL, 0, buttons[type].user_data);
+
+    load_scene();
+    pthread_mutex_lock(&lock);
+    struct session *s = open_session(type - BT_Barcode);
+    if (s)
+        s->token = ++last_token;
+    pthread_mutex_unlock(&lock);
+    if (s == NULL)
+        return HC_Error;
+    if (s->kind == BARCODE) {
+        memcpy(s->types, supported_types, sizeof supported_types);
+        s->type_count = TYPE_COUNT;
+        decode_barcodes(s);
+    } else if (s->kind == RFID) {
+        read_tags(s);
+    } else {
+        capture_frame(s);
+    }
+    int handle = s->handle;
+    struct button_data data = { sizeof data, 32, 1, s->token, { 0 }, s };
+    int status = buttons[type].proc(type, 0, &data, sizeof data, buttons[type].user_data);
+    if (s->handle == handle && s->token)
+        release(s->kind, (void *)(intptr_t)handle);
+    return status;
 }

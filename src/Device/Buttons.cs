@@ -38,7 +38,7 @@ namespace Intel.Healthcare.Device
         {
             //SDKLINKAGE HCStatus BN_RegisterAction(HCButtonType buttonType, HPANEL *panel, HC_BUTTON_ACTION buttonAction, HCButtonProc buttonProc);
             [DllImport("IntelHealthcareSDK.dll", EntryPoint = "BN_RegisterAction")]
-            public static extern HCStatus BN_RegisterAction(HCButtonType buttonType, ref IntPtr panel, HCButtonAction buttonAction, HCButtonProc buttonProc, Buttons userData);
+            public static extern HCStatus BN_RegisterAction(HCButtonType buttonType, ref IntPtr panel, HCButtonAction buttonAction, HCButtonProc buttonProc, [MarshalAs(UnmanagedType.IUnknown)] Buttons userData);
 
             //SDKLINKAGE HCStatus BN_UnregisterAction(HCButtonType buttonType, HPANEL *panel);
             [DllImport("IntelHealthcareSDK.dll", EntryPoint = "BN_UnregisterAction")]
@@ -186,7 +186,7 @@ namespace Intel.Healthcare.Device
         HCButtonProc ButtonProcDelegate = new HCButtonProc(ButtonCallback);
 
         //typedef HCStatus(*HCButtonProc)(HCButtonType buttonType, unsigned long buttonExtra, void *capturedData, int sizeBytes, void *userData);
-        delegate int HCButtonProc(HCButtonType butType, int buttonExtra, IntPtr capturedData, int sizeBytes, Buttons userData);
+        delegate int HCButtonProc(HCButtonType butType, int buttonExtra, IntPtr capturedData, int sizeBytes, [MarshalAs(UnmanagedType.IUnknown)] Buttons userData);
         /// <summary>
         /// Native code calls this method, on a background thread according to the event remarks,
         /// and it returns an HCStatus as an int. Handlers run synchronously inside it, so a slow

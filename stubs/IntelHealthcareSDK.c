@@ -223,6 +223,16 @@ static struct session *find(int kind, void *handle)
     return found;
 }
 
+#define SESSION(kind, h) struct session *s = find(kind, h); if (s == NULL) return HC_InvalidHandle
+
+static int listed(const int *list, int count, int value)
+{
+    for (int i = 0; i < count; i++)
+        if (list[i] == value)
+            return 1;
+    return 0;
+}
+
 static int reserve(int kind, const uint16_t *name, void **handle, int timeout_ms)
 {
     uint16_t own[64];
@@ -256,11 +266,6 @@ static int release(int kind, void *handle)
     memset(s, 0, sizeof *s);
     pthread_mutex_unlock(&lock);
     return HC_Success;
-}
-
-static int get_last_error(int kind, uint16_t *buffer, uint32_t *size)
-{
-    return put_text(last_error[kind], buffer, size);
 }
 
 static int wait_for_scan(struct session *s, int timeout_ms)
@@ -305,26 +310,14 @@ static int item_index(struct session *s, int count, void *item)
 
 /* ---- Barcode reader ---- */
 
-#define BARCODE_SESSION(h) struct session *s = find(BARCODE, h); if (s == NULL) return HC_InvalidHandle
-
-static int type_supported(int type)
-{
-    for (size_t i = 0; i < TYPE_COUNT; i++)
-        if (supported_types[i] == type)
-            return 1;
-    return 0;
-}
-
 static void decode_barcodes(struct session *s)
 {
     s->found_count = 0;
     for (int i = 0; i < barcode_count; i++) {
         struct barcode *b = &scene_barcodes[i];
         uint16_t wide[256];
-        int length = (int)to_utf16(b->data, wide), wanted = 0;
-        for (int t = 0; t < s->type_count; t++)
-            wanted |= s->types[t] == b->type;
-        if (wanted && length >= s->min_length && (s->max_length == 0 || length <= s->max_length))
+        int length = (int)to_utf16(b->data, wide);
+        if (listed(s->types, s->type_count, b->type) && length >= s->min_length && (s->max_length == 0 || length <= s->max_length))
             s->found[s->found_count++] = i;
     }
 }
@@ -347,22 +340,22 @@ int BC_Release(void *handle)
 
 int BC_GetLastError(void *handle, uint16_t *buffer, uint32_t *size)
 {
-    return get_last_error(BARCODE, buffer, size);
+    return put_text(last_error[BARCODE], buffer, size);
 }
 
 int BC_GetSupportedTypes(void *handle, int *types, uint32_t *count)
 {
-    BARCODE_SESSION(handle);
+    SESSION(BARCODE, handle);
     return put(supported_types, TYPE_COUNT, sizeof(int), types, count);
 }
 
 int BC_SetScanTypes(void *handle, const int *types, uint32_t count)
 {
-    BARCODE_SESSION(handle);
+    SESSION(BARCODE, handle);
     if (count > MAX_ITEMS)
         return fail(BARCODE, HC_InvalidParameter, "Too many scan types.");
     for (uint32_t i = 0; i < count; i++)
-        if (!type_supported(types[i]))
+        if (!listed(supported_types, TYPE_COUNT, types[i]))
             return fail(BARCODE, HC_InvalidParameter, "The reader does not decode that barcode type.");
     memcpy(s->types, types, count * sizeof(int));
     s->type_count = (int)count;
@@ -371,21 +364,21 @@ int BC_SetScanTypes(void *handle, const int *types, uint32_t count)
 
 int BC_SetMinimumLen(void *handle, int length)
 {
-    BARCODE_SESSION(handle);
+    SESSION(BARCODE, handle);
     s->min_length = length;
     return HC_Success;
 }
 
 int BC_SetMaximumLen(void *handle, int length)
 {
-    BARCODE_SESSION(handle);
+    SESSION(BARCODE, handle);
     s->max_length = length;
     return HC_Success;
 }
 
 int BC_StartScan(void *handle)
 {
-    BARCODE_SESSION(handle);
+    SESSION(BARCODE, handle);
     decode_barcodes(s);
     s->scanning = 1;
     return HC_Success;
@@ -393,32 +386,32 @@ int BC_StartScan(void *handle)
 
 int BC_WaitForBarcode(void *handle, int timeout_ms)
 {
-    BARCODE_SESSION(handle);
+    SESSION(BARCODE, handle);
     return wait_for_scan(s, timeout_ms);
 }
 
 int BC_StopScan(void *handle)
 {
-    BARCODE_SESSION(handle);
+    SESSION(BARCODE, handle);
     s->scanning = 0;
     return HC_Success;
 }
 
 int BC_FirstBarcode(void *handle, void **barcode)
 {
-    BARCODE_SESSION(handle);
+    SESSION(BARCODE, handle);
     return first_item(s->found_count, barcode);
 }
 
 int BC_NextBarcode(void *handle, void **barcode)
 {
-    BARCODE_SESSION(handle);
+    SESSION(BARCODE, handle);
     return next_item(s->found_count, barcode);
 }
 
 int BC_GetBarcode(void *handle, void *barcode, uint16_t *buffer, uint32_t *size)
 {
-    BARCODE_SESSION(handle);
+    SESSION(BARCODE, handle);
     struct barcode *b = barcode_item(s, barcode);
     return b ? put_text(b->data, buffer, size) : HC_InvalidHandle;
 }
@@ -426,7 +419,7 @@ int BC_GetBarcode(void *handle, void *barcode, uint16_t *buffer, uint32_t *size)
 int BC_GetBarcodeWithSI(void *handle, void *barcode, uint16_t *buffer, uint32_t *size)
 {
     char text[272];
-    BARCODE_SESSION(handle);
+    SESSION(BARCODE, handle);
     struct barcode *b = barcode_item(s, barcode);
     if (b == NULL)
         return HC_InvalidHandle;
@@ -439,7 +432,7 @@ int BC_GetBarcodeWithSI(void *handle, void *barcode, uint16_t *buffer, uint32_t 
 /* The modifier is an input string: nothing is written into it. */
 int BC_GetBarcodeType(void *handle, void *barcode, int *type, const uint16_t *modifier)
 {
-    BARCODE_SESSION(handle);
+    SESSION(BARCODE, handle);
     struct barcode *b = barcode_item(s, barcode);
     if (b == NULL)
         return HC_InvalidHandle;
@@ -449,24 +442,13 @@ int BC_GetBarcodeType(void *handle, void *barcode, int *type, const uint16_t *mo
 
 /* ---- RFID reader ---- */
 
-#define RFID_SESSION(h) struct session *s = find(RFID, h); if (s == NULL) return HC_InvalidHandle
-
-static int protocol_supported(int protocol)
-{
-    for (size_t i = 0; i < PROTOCOL_COUNT; i++)
-        if (supported_protocols[i] == protocol)
-            return 1;
-    return 0;
-}
-
 static void read_tags(struct session *s)
 {
     s->found_count = 0;
     for (int i = 0; i < tag_count; i++) {
-        int wanted = !s->protocols_set;
-        for (int p = 0; p < s->protocol_count; p++)
-            wanted |= s->protocols[p] == scene_tags[i].protocol;
-        if (wanted && protocol_supported(scene_tags[i].protocol))
+        int protocol = scene_tags[i].protocol;
+        if ((!s->protocols_set || listed(s->protocols, s->protocol_count, protocol))
+            && listed(supported_protocols, PROTOCOL_COUNT, protocol))
             s->found[s->found_count++] = i;
     }
 }
@@ -489,23 +471,23 @@ int RF_Release(void *handle)
 
 int RF_GetLastError(void *handle, uint16_t *buffer, uint32_t *size)
 {
-    return get_last_error(RFID, buffer, size);
+    return put_text(last_error[RFID], buffer, size);
 }
 
 int RF_GetSupportedProtocols(void *handle, int *protocols, uint32_t *count)
 {
-    RFID_SESSION(handle);
+    SESSION(RFID, handle);
     return put(supported_protocols, PROTOCOL_COUNT, sizeof(int), protocols, count);
 }
 
 /* None (0) may be set too: it matches no tag. */
 int RF_SetScanProtocols(void *handle, const int *protocols, uint32_t count)
 {
-    RFID_SESSION(handle);
+    SESSION(RFID, handle);
     if (count > MAX_ITEMS)
         return fail(RFID, HC_InvalidParameter, "Too many protocols.");
     for (uint32_t i = 0; i < count; i++)
-        if (protocols[i] != 0 && !protocol_supported(protocols[i]))
+        if (protocols[i] != 0 && !listed(supported_protocols, PROTOCOL_COUNT, protocols[i]))
             return fail(RFID, HC_InvalidParameter, "The reader does not read that protocol.");
     memcpy(s->protocols, protocols, count * sizeof(int));
     s->protocol_count = (int)count;
@@ -516,13 +498,13 @@ int RF_SetScanProtocols(void *handle, const int *protocols, uint32_t count)
 /* Tag data is read on RF_GetTagData either way, so the mode changes nothing here. */
 int RF_SetPreReadMode(void *handle, uint8_t pre_read)
 {
-    RFID_SESSION(handle);
+    SESSION(RFID, handle);
     return HC_Success;
 }
 
 int RF_SetEndOfDataMarker(void *handle, const unsigned char *pattern, uint32_t size)
 {
-    RFID_SESSION(handle);
+    SESSION(RFID, handle);
     if (size > sizeof s->marker)
         return fail(RFID, HC_InvalidParameter, "The end-of-data marker is too long.");
     memcpy(s->marker, pattern, size);
@@ -532,7 +514,7 @@ int RF_SetEndOfDataMarker(void *handle, const unsigned char *pattern, uint32_t s
 
 int RF_SetDataReadRange(void *handle, int first, int length)
 {
-    RFID_SESSION(handle);
+    SESSION(RFID, handle);
     if (first < 0 || length < 0)
         return fail(RFID, HC_InvalidParameter, "The read range is negative.");
     s->range_first = first;
@@ -542,7 +524,7 @@ int RF_SetDataReadRange(void *handle, int first, int length)
 
 int RF_StartScan(void *handle)
 {
-    RFID_SESSION(handle);
+    SESSION(RFID, handle);
     read_tags(s);
     s->scanning = 1;
     return HC_Success;
@@ -550,39 +532,39 @@ int RF_StartScan(void *handle)
 
 int RF_WaitForTag(void *handle, int timeout_ms)
 {
-    RFID_SESSION(handle);
+    SESSION(RFID, handle);
     return wait_for_scan(s, timeout_ms);
 }
 
 int RF_StopScan(void *handle)
 {
-    RFID_SESSION(handle);
+    SESSION(RFID, handle);
     s->scanning = 0;
     return HC_Success;
 }
 
 int RF_FirstTag(void *handle, void **tag)
 {
-    RFID_SESSION(handle);
+    SESSION(RFID, handle);
     return first_item(s->found_count, tag);
 }
 
 int RF_NextTag(void *handle, void **tag)
 {
-    RFID_SESSION(handle);
+    SESSION(RFID, handle);
     return next_item(s->found_count, tag);
 }
 
 int RF_GetTagId(void *handle, void *tag, uint16_t *buffer, uint32_t *size)
 {
-    RFID_SESSION(handle);
+    SESSION(RFID, handle);
     struct tag *t = tag_item(s, tag);
     return t ? put_text(t->id, buffer, size) : HC_InvalidHandle;
 }
 
 int RF_GetTagProtocol(void *handle, void *tag, int *protocol)
 {
-    RFID_SESSION(handle);
+    SESSION(RFID, handle);
     struct tag *t = tag_item(s, tag);
     if (t == NULL)
         return HC_InvalidHandle;
@@ -593,7 +575,7 @@ int RF_GetTagProtocol(void *handle, void *tag, int *protocol)
 /* The tag's data cut to the read range (length 0: to the end), then before the marker. */
 int RF_GetTagData(void *handle, void *tag, unsigned char *buffer, uint32_t *size)
 {
-    RFID_SESSION(handle);
+    SESSION(RFID, handle);
     struct tag *t = tag_item(s, tag);
     if (t == NULL)
         return HC_InvalidHandle;
@@ -612,7 +594,7 @@ int RF_GetTagData(void *handle, void *tag, unsigned char *buffer, uint32_t *size
 
 int RF_WriteTagData(void *handle, void *tag, const unsigned char *data, int size, int first)
 {
-    RFID_SESSION(handle);
+    SESSION(RFID, handle);
     struct tag *t = tag_item(s, tag);
     if (t == NULL)
         return HC_InvalidHandle;
@@ -623,8 +605,6 @@ int RF_WriteTagData(void *handle, void *tag, const unsigned char *data, int size
 }
 
 /* ---- Camera ---- */
-
-#define CAMERA_SESSION(h) struct session *s = find(CAMERA, h); if (s == NULL) return HC_InvalidHandle
 
 struct image_properties { int width, height, bit_depth, type; };
 
@@ -680,32 +660,32 @@ int CA_Release(void *handle)
 
 int CA_GetLastError(void *handle, uint16_t *buffer, uint32_t *size)
 {
-    return get_last_error(CAMERA, buffer, size);
+    return put_text(last_error[CAMERA], buffer, size);
 }
 
 /* The stand-in has no video: the values are accepted as given. */
 int CA_SetIlluminationLevel(void *handle, int level)
 {
-    CAMERA_SESSION(handle);
+    SESSION(CAMERA, handle);
     return HC_Success;
 }
 
 int CA_SetVideoParameters(void *handle, int *width, int *height, float *frames_per_second)
 {
-    CAMERA_SESSION(handle);
+    SESSION(CAMERA, handle);
     return HC_Success;
 }
 
 int CA_SetImageParameters(void *handle, int *width, int *height)
 {
-    CAMERA_SESSION(handle);
+    SESSION(CAMERA, handle);
     return HC_Success;
 }
 
 /* A preview is a renderer's work: only whether one runs is kept. */
 int CA_StartPreview(void *handle, void *panel)
 {
-    CAMERA_SESSION(handle);
+    SESSION(CAMERA, handle);
     if (s->previewing)
         return fail(CAMERA, HC_InvalidDeviceState, "A preview is already running.");
     s->previewing = 1;
@@ -714,7 +694,7 @@ int CA_StartPreview(void *handle, void *panel)
 
 int CA_StopPreview(void *handle)
 {
-    CAMERA_SESSION(handle);
+    SESSION(CAMERA, handle);
     if (!s->previewing)
         return fail(CAMERA, HC_InvalidDeviceState, "No preview is running.");
     s->previewing = 0;
@@ -723,26 +703,26 @@ int CA_StopPreview(void *handle)
 
 int CA_CaptureFrame(void *handle)
 {
-    CAMERA_SESSION(handle);
+    SESSION(CAMERA, handle);
     return capture_frame(s);
 }
 
 int CA_FirstImage(void *handle, void **image)
 {
-    CAMERA_SESSION(handle);
+    SESSION(CAMERA, handle);
     return first_item(s->frame_count, image);
 }
 
 int CA_NextImage(void *handle, void **image)
 {
-    CAMERA_SESSION(handle);
+    SESSION(CAMERA, handle);
     return next_item(s->frame_count, image);
 }
 
 /* Width, height and bit depth from the BMP's header; the type is IT_WindowsBitmap. */
 int CA_GetImageProperties(void *handle, void *image, struct image_properties *properties, int size)
 {
-    CAMERA_SESSION(handle);
+    SESSION(CAMERA, handle);
     struct frame *f = frame_item(s, image);
     int32_t width, height;
     uint16_t bit_depth;
@@ -764,7 +744,7 @@ int CA_GetImageProperties(void *handle, void *image, struct image_properties *pr
 
 int CA_GetImage(void *handle, void *image, unsigned char *buffer, uint32_t *size)
 {
-    CAMERA_SESSION(handle);
+    SESSION(CAMERA, handle);
     struct frame *f = frame_item(s, image);
     return f ? put(f->bytes, f->size, 1, buffer, size) : HC_InvalidHandle;
 }
@@ -772,7 +752,7 @@ int CA_GetImage(void *handle, void *image, unsigned char *buffer, uint32_t *size
 int CA_GetSupportedOptions(void *handle, int *list, uint32_t *count)
 {
     int numbers[OPTION_COUNT];
-    CAMERA_SESSION(handle);
+    SESSION(CAMERA, handle);
     for (size_t i = 0; i < OPTION_COUNT; i++)
         numbers[i] = options[i].option;
     return put(numbers, OPTION_COUNT, sizeof(int), list, count);
@@ -780,7 +760,7 @@ int CA_GetSupportedOptions(void *handle, int *list, uint32_t *count)
 
 int CA_GetOptionRange(void *handle, int option, int range[4])
 {
-    CAMERA_SESSION(handle);
+    SESSION(CAMERA, handle);
     const struct option_range *o = find_option(option);
     if (o == NULL)
         return fail(CAMERA, HC_InvalidParameter, "The camera has no such option.");
@@ -793,7 +773,7 @@ int CA_GetOptionRange(void *handle, int option, int range[4])
 
 int CA_SetOptionValue(void *handle, int option, int *value)
 {
-    CAMERA_SESSION(handle);
+    SESSION(CAMERA, handle);
     const struct option_range *o = find_option(option);
     if (o == NULL || *value < o->min || *value > o->max || (*value - o->min) % o->step != 0)
         return fail(CAMERA, HC_InvalidParameter, "The value is outside the option's range or steps.");

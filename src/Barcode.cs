@@ -30,7 +30,7 @@ namespace Intel.Healthcare
         {
             // Only the handle is used. Equals also requires equal handles, so equal barcodes
             // always hash alike.
-            return (int)mBcHandle;
+            return mBcHandle.GetHashCode();
         }
 
         public override bool Equals(object obj)

@@ -63,7 +63,7 @@ namespace Intel.Healthcare
         {
             // The hash uses only the handle. Equal frames share a handle, so hash and Equals stay
             // consistent.
-            return (Int32)mImgHandle;
+            return mImgHandle.GetHashCode();
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace Intel.Healthcare
 		{
 			// The hash uses only the native handle. Tags that are equal share a handle, so hash
 			// and Equals stay consistent. Tags without a handle all hash to zero.
-			return (int)mTagHandle;
+			return mTagHandle.GetHashCode();
 		}
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace Intel.Healthcare
 		/// <summary>
 		/// Returns the property String
 		/// </summary>
-		public string ToString ()
+		public override string ToString ()
 		{
 			return mDescription.ToString ();
 		}

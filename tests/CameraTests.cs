@@ -50,6 +50,7 @@ namespace Intel.Healthcare.Tests
                 CameraOption brightness = options["Brightness"];
 
                 Assert.Equal(new[] { "Brightness", "Contrast", "Zoom" }, options.Select(o => o.Description).ToArray());
+                Assert.Equal("Brightness", String.Format("{0}", brightness));
                 Assert.Equal(new[] { 0, 255, 128, 1 },
                     new[] { brightness.MinValue, brightness.MaxValue, brightness.DefaultValue, brightness.StepSize });
                 Assert.Equal(10, options[2].StepSize);

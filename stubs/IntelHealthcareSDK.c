@@ -6,6 +6,7 @@
  * The file's path is read from the environment variable HCSTUB_SCENE once, at first use.
  * One item a line; '#' starts a comment:
  *   barcode <BarcodeType number> <AIM symbology identifier, or - for none> <data>
+ *     (- may be followed by the modifier the reader reports without an identifier, as in -1)
  *   tag <RfidProtocol number> <id> <data as hex>   (the data's length is the tag's memory size)
  *   image <path of a .bmp file>   (a relative path is taken from the scene file's folder)
  * No scene, or no such lines: nothing is in front of the device.
@@ -423,20 +424,21 @@ int BC_GetBarcodeWithSI(void *handle, void *barcode, uint16_t *buffer, uint32_t 
     struct barcode *b = barcode_item(s, barcode);
     if (b == NULL)
         return HC_InvalidHandle;
-    if (strcmp(b->si, "-") == 0)
+    if (b->si[0] == '-')
         return fail(BARCODE, HC_OperationUnsupported, "The barcode has no symbology identifier.");
     snprintf(text, sizeof text, "%s%s", b->si, b->data);
     return put_text(text, buffer, size);
 }
 
-/* The modifier is an input string: nothing is written into it. */
-int BC_GetBarcodeType(void *handle, void *barcode, int *type, const uint16_t *modifier)
+/* The modifier, the identifier's text after "]c" or after "-", goes into the caller's buffer. */
+int BC_GetBarcodeType(void *handle, void *barcode, int *type, uint16_t *modifier)
 {
     SESSION(BARCODE, handle);
     struct barcode *b = barcode_item(s, barcode);
     if (b == NULL)
         return HC_InvalidHandle;
     *type = b->type;
+    modifier[to_utf16(b->si[0] == '-' ? b->si + 1 : strlen(b->si) > 2 ? b->si + 2 : "", modifier)] = 0;
     return HC_Success;
 }
 

@@ -36,7 +36,7 @@ namespace Intel.Healthcare.Tests
                 Assert.Equal("MED:ASPIRIN", barcodes[1].Value);
                 Assert.Equal(BarcodeType.QRCode, barcodes[1].Type);
                 Assert.Equal("", barcodes[1].AIMSI);
-                Assert.Equal("", barcodes[1].Modifier);
+                Assert.Equal("1", barcodes[1].Modifier);
             }
         }
 

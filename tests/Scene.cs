@@ -21,7 +21,7 @@ namespace Intel.Healthcare.Tests
             {
                 "# what lies in front of the devices",
                 "barcode 100 ]A0 PATIENT-0042",
-                "barcode 1700 - MED:ASPIRIN",
+                "barcode 1700 -1 MED:ASPIRIN",
                 "barcode 300 ]C0 LOT7",
                 "tag 1 E0040100AAAA0001 48454C4C4F00FFFF5758",
                 "tag 2 04A1B2C3 0102030405060708",

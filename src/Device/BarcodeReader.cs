@@ -511,10 +511,12 @@ namespace Intel.Healthcare.Device
     {
       HCStatus status;
       int type = 0;
+      StringBuilder codeModifier = new StringBuilder(16);
 
       status = NativeMethods.BC_GetBarcodeType(this.mDeviceHandle, barcodeHandle,
-          ref type, modifier);
+          ref type, codeModifier);
       HandleReturnStatus(status);
+      modifier = codeModifier.ToString();
 
       return (BarcodeType)type;
     }
@@ -691,7 +693,7 @@ namespace Intel.Healthcare.Device
           IntPtr barcodeHandle, 
           ref int type,
           [MarshalAs(UnmanagedType.LPWStr)]
-            string modifier);
+            StringBuilder modifier);
 
       [DllImport(BarcodeReader._dllDir + "IntelHealthcareSDK.dll")]
       public static extern HCStatus

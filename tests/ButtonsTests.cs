@@ -68,6 +68,24 @@ namespace Intel.Healthcare.Tests
         }
 
         [Fact]
+        public void HandlerMayRemoveItselfWhileTheButtonFires()
+        {
+            int calls = 0;
+            Buttons buttons = new Buttons(IntPtr.Zero);
+            EventHandler<BarcodeEventArgs> handler = null;
+            handler = (sender, e) =>
+            {
+                e.BarcodeReader.Dispose();
+                calls++;
+                buttons.BarcodesScanned -= handler;
+            };
+            buttons.BarcodesScanned += handler;
+
+            Assert.Equal(0, STUB_PressButton(BarcodeButton));
+            Assert.Equal(1, calls);
+        }
+
+        [Fact]
         public void ClickHandlerFiresUntilItIsRemoved()
         {
             int clicks = 0;

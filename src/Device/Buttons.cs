@@ -265,7 +265,7 @@ namespace Intel.Healthcare.Device
         {
             if ((evtHandList != null) && evtHandList.Count > 0)
             {
-                foreach (EventHandler<EventArgs> evt in evtHandList)
+                foreach (EventHandler<EventArgs> evt in evtHandList.ToArray())
                 {
                     evt(this, new EventArgs());
                 }
@@ -294,7 +294,7 @@ namespace Intel.Healthcare.Device
                 // redeem device token for proper use
                 NativeMethods.BN_RedeemDeviceToken(bcd.btnCapDataHdr.deviceToken, ref devPtr, 10000);
 
-                foreach (EventHandler<BarcodeEventArgs> evt in mBarcodeAcquiredList)
+                foreach (EventHandler<BarcodeEventArgs> evt in mBarcodeAcquiredList.ToArray())
                 {
                     // Every handler gets a new BarcodeReader, but all of them wrap the same
                     // redeemed handle.
@@ -322,7 +322,7 @@ namespace Intel.Healthcare.Device
                 // redeem device token for proper use
                 NativeMethods.BN_RedeemDeviceToken(bcd.btnCapDataHdr.deviceToken, ref devPtr, 10000);
 
-                foreach (EventHandler<RfidEventArgs> evt in mRfidAcquiredList)
+                foreach (EventHandler<RfidEventArgs> evt in mRfidAcquiredList.ToArray())
                 {
                     evt(this, new RfidEventArgs(new RfidReader(devPtr))); // this clone of the RfidReader owns the redeemed device token.
                 }
@@ -349,7 +349,7 @@ namespace Intel.Healthcare.Device
                 // redeem device token for proper use
                 NativeMethods.BN_RedeemDeviceToken(bcd.btnCapDataHdr.deviceToken, ref devPtr, 10000);
 
-                foreach (EventHandler<CameraEventArgs> evt in mPictureAcquiredList)
+                foreach (EventHandler<CameraEventArgs> evt in mPictureAcquiredList.ToArray())
                 {
                     evt(this, new CameraEventArgs(new Camera(devPtr))); // this clone of the Camera owns the redeemed device token.
                 }

@@ -292,7 +292,8 @@ namespace Intel.Healthcare.Device
                 // handle into devPtr.
                 IntPtr devPtr = IntPtr.Zero;
                 // redeem device token for proper use
-                NativeMethods.BN_RedeemDeviceToken(bcd.btnCapDataHdr.deviceToken, ref devPtr, 10000);
+                if (NativeMethods.BN_RedeemDeviceToken(bcd.btnCapDataHdr.deviceToken, ref devPtr, 10000) != HCStatus.HC_Success)
+                    return;
 
                 foreach (EventHandler<BarcodeEventArgs> evt in mBarcodeAcquiredList.ToArray())
                 {
@@ -320,7 +321,8 @@ namespace Intel.Healthcare.Device
             {
                 IntPtr devPtr = IntPtr.Zero;
                 // redeem device token for proper use
-                NativeMethods.BN_RedeemDeviceToken(bcd.btnCapDataHdr.deviceToken, ref devPtr, 10000);
+                if (NativeMethods.BN_RedeemDeviceToken(bcd.btnCapDataHdr.deviceToken, ref devPtr, 10000) != HCStatus.HC_Success)
+                    return;
 
                 foreach (EventHandler<RfidEventArgs> evt in mRfidAcquiredList.ToArray())
                 {
@@ -347,7 +349,8 @@ namespace Intel.Healthcare.Device
             {
                 IntPtr devPtr = IntPtr.Zero;
                 // redeem device token for proper use
-                NativeMethods.BN_RedeemDeviceToken(bcd.btnCapDataHdr.deviceToken, ref devPtr, 10000);
+                if (NativeMethods.BN_RedeemDeviceToken(bcd.btnCapDataHdr.deviceToken, ref devPtr, 10000) != HCStatus.HC_Success)
+                    return;
 
                 foreach (EventHandler<CameraEventArgs> evt in mPictureAcquiredList.ToArray())
                 {

@@ -110,7 +110,7 @@ namespace Intel.Healthcare
                 // The bytes must be an encoded image that GDI+ can parse, or the Bitmap
                 // constructor throws ArgumentException. GDI+ keeps reading from the stream, which
                 // must stay alive as long as the image does.
-                return (Image)new Bitmap (new MemoryStream (pArr));
+                return new Bitmap (new MemoryStream (pArr));
             }
         }
 

@@ -44,13 +44,13 @@ namespace Intel.Healthcare
             set
             {
                 // Assignment goes through OnValidate, so only Frame instances are stored.
-                List[index] = (Frame)value;
+                List[index] = value;
             }
         }
 
         private void CopyTo(Frame[] list, int index)
         {
-            ((ICollection)this).CopyTo((Array)list, index);
+            ((ICollection)this).CopyTo(list, index);
         }
 
         /// <summary>

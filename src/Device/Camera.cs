@@ -208,7 +208,6 @@ namespace Intel.Healthcare.Device
             // list scales with the option count.
             for (UInt32 i = 0; i < numberOfOptions; i++)
             {
-                option = new CameraOption();
                 option = GetOptionRange(cOptions[i]);               
                
                 options.Add(option);

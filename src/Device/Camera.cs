@@ -482,18 +482,18 @@ namespace Intel.Healthcare.Device
 
             if (this.mVideoSet)
             {
-                int mVideoY = this.mVideoSize.Height;
-                int mVideoX = this.mVideoSize.Width;
+                int videoY = this.mVideoSize.Height;
+                int videoX = this.mVideoSize.Width;
                 // A zero height or width means unset and is replaced before the call: height 640,
                 // width 480. For example, VideoSize of (0, 0) is sent as x 480, y 640.
-                if (0 == mVideoY)
+                if (0 == videoY)
                 {
-                    mVideoY = 640;
+                    videoY = 640;
                 }
 
-                if (0 == mVideoX)
+                if (0 == videoX)
                 {
-                    mVideoX = 480;
+                    videoX = 480;
                 }
 
                 // A zero frame rate becomes 30 and is stored back in the field, so it stays 30
@@ -505,27 +505,27 @@ namespace Intel.Healthcare.Device
 
                 // Sizes and rate go by reference so the library can replace them with what it
                 // actually applied; on success the stored size keeps those returned values.
-                status = NativeMethods.CA_SetVideoParameters(this.mDeviceHandle, ref mVideoX,
-                    ref mVideoY, ref this.mVideoFrameRate);
+                status = NativeMethods.CA_SetVideoParameters(this.mDeviceHandle, ref videoX,
+                    ref videoY, ref this.mVideoFrameRate);
                 if (HCStatus.HC_Success == status)
                 {
                     this.mVideoSet = false;
-                    this.mVideoSize = new Size(mVideoX, mVideoY);
+                    this.mVideoSize = new Size(videoX, videoY);
                 }
                 HandleReturnStatus(status);
             }
 
             if (this.mImageSizeSet)
             {
-                int mImageY = this.mImageSize.Height;
-                int mImageX = this.mImageSize.Width;
+                int imageY = this.mImageSize.Height;
+                int imageX = this.mImageSize.Width;
                 // Sent as given with no zero defaults, unlike the video size above.
-                status = NativeMethods.CA_SetImageParameters(this.mDeviceHandle, ref mImageX,
-                    ref mImageY);
+                status = NativeMethods.CA_SetImageParameters(this.mDeviceHandle, ref imageX,
+                    ref imageY);
                 if (HCStatus.HC_Success == status)
                 {
                     this.mImageSizeSet = false;
-                    this.mImageSize = new System.Drawing.Size(mImageX, mImageY);
+                    this.mImageSize = new System.Drawing.Size(imageX, imageY);
                 }
                 HandleReturnStatus(status);
             }

@@ -18,13 +18,13 @@ namespace Intel.Healthcare
             /// fill call a managed array.
             /// </summary>
             [DllImport ("IntelHealthcareSDK.dll", EntryPoint = "CA_GetImage")]
-            public static extern Device.HCStatus CA_GetImage (IntPtr myInstance,
+            public static extern Device.HCStatus CA_GetImage (IntPtr cameraHandle,
                                                               IntPtr imageHandle,
                                                               IntPtr image,
                                                               ref uint size);
 
             [DllImport ("IntelHealthcareSDK.dll", EntryPoint = "CA_GetImage")]
-            public static extern Device.HCStatus CA_GetImage (IntPtr myInstance,
+            public static extern Device.HCStatus CA_GetImage (IntPtr cameraHandle,
                                                               IntPtr imageHandle,
                                                               [In, Out] byte[] image,
                                                               ref uint size);

@@ -38,9 +38,9 @@ namespace Intel.Healthcare
 		{
 			// Hides the non-generic CollectionBase.GetEnumerator, so foreach over this type yields
 			// RfidProtocol directly.
-			foreach (RfidProtocol pair in InnerList)
+			foreach (RfidProtocol protocol in InnerList)
 			{
-				yield return pair;
+				yield return protocol;
 			}
 		}
 

@@ -678,7 +678,7 @@ namespace Intel.Healthcare.Device
             [DllImport("IntelHealthcareSDK.dll")]
             public static extern HCStatus CA_SetOptionValue(IntPtr cameraHandle,
                 CameraOptionEnum cameraOption,
-                ref Int32 mOptionValue
+                ref Int32 optionValue
                 );
 
             [DllImport("IntelHealthcareSDK.dll")]

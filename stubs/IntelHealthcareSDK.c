@@ -81,7 +81,6 @@ struct session {
     int next_image;
     struct frame frames[MAX_ITEMS];
     int frame_count;
-    int option_values[OPTION_COUNT];
     unsigned token; /* given by a button press, redeemed once */
 };
 static struct session sessions[MAX_SESSIONS];
@@ -779,7 +778,6 @@ int CA_SetOptionValue(void *handle, int option, int *value)
     const struct option_range *o = find_option(option);
     if (o == NULL || *value < o->min || *value > o->max || (*value - o->min) % o->step != 0)
         return fail(CAMERA, HC_InvalidParameter, "The value is outside the option's range or steps.");
-    s->option_values[o - options] = *value;
     return HC_Success;
 }
 
